@@ -12,7 +12,7 @@ namespace DataReaders
         Paused,
     }
 
-    public delegate void RowHandler(FP reader);
+    public delegate void RowHandler(IRowReader reader);
 
     public interface IRowReader :IDataReader
     {

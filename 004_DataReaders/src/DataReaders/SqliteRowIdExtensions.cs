@@ -1,4 +1,3 @@
-using App.Text;
 using Microsoft.Data.Sqlite;
 using static System.Convert;
 
@@ -14,7 +13,7 @@ namespace DataReaders
         {
             using (SqliteCommand cmd = con.CreateCommand())
             {
-                cmd.CommandText = StringTable.DB();
+                cmd.CommandText = SqlSelectIdInsert;
                 // Convert.ToInt32 throws OverflowException once the value passes 2147483647, and a
                 // null scalar becomes 0.
                 return ToInt32(cmd.ExecuteScalar());
@@ -25,7 +24,7 @@ namespace DataReaders
         {
             using (SqliteCommand cmd = con.CreateCommand())
             {
-                cmd.CommandText = StringTable.DB();
+                cmd.CommandText = SqlSelectIdInsert;
                 // A null scalar becomes 0. Prefer this over the int version when values can exceed
                 // the 32-bit range.
                 return ToInt64(cmd.ExecuteScalar());

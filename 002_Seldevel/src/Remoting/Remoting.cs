@@ -1,0 +1,15 @@
+using System;
+
+namespace Remoting
+{
+    public enum ConstructType
+    {
+        Structure,
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class ConstructClassAttribute : Attribute
+    {
+        public ConstructClassAttribute(ConstructType type) { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Seldevel.Common
+{
+    public enum ProductOS
+    {
+        NotSpecified,
+    }
+}
