@@ -12,4 +12,8 @@ namespace Remoting
     {
         public ConstructClassAttribute(ConstructType type) { }
     }
+
+    public abstract class RemotableService { }
+
+    public class ServiceFaultException : Exception { }
 }

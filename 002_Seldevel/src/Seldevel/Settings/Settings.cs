@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using Seldevel.Common;
+using Seldevel.Model;
 
 namespace Seldevel.Settings
 {
@@ -7,5 +9,11 @@ namespace Seldevel.Settings
     public class SettingAttribute : Attribute
     {
         public SettingAttribute(string name, ProductOS productOS, bool sensitive) { }
+    }
+
+    public class MagHubClientSettings
+    {
+        public List<ClientSentinelInfo> SentinelInfos { get; set; } = new List<ClientSentinelInfo>();
+        public string ConfigUrl { get; set; }
     }
 }
