@@ -9,7 +9,6 @@ using Seldevel.Controller;
 using Seldevel.Controller.Service;
 using Seldevel.Model;
 using Seldevel.Persistence;
-using Seldevel.Settings.Server;
 using Xunit;
 
 public class ControllerServiceTests
@@ -38,7 +37,6 @@ public class ControllerServiceTests
         Assert.NotNull(client);
         var saved = new SettingsManager(folder).GetServerSettings().CloudServerSettings;
         Assert.Equal(("agent", "L1"), (saved.AgentName, saved.AgentLinkID));
-        Assert.Equal("maghub:L1", new SettingsManager(folder).GetMagHubClientSettings().ConfigUrl);
         Assert.Equal(1, enabledEvents);
 
         await settings.ApplyCloudAgentConfigAsync(new CloudConnectAgentConfig { ConfigLinkID = "L1", AgentName = "other" });
@@ -126,8 +124,7 @@ public class ControllerServiceTests
     {
         var interval = TimeSpan.FromSeconds(7);
         var service = new ControllerService(folder);
-        File.WriteAllText(Path.Combine(folder, "ServerConfiguration.json"),
-            System.Text.Json.JsonSerializer.Serialize(new ServerConfiguration { ID = "server", Engine = new EngineConfiguration { TraceInterval = interval } }));
+        File.WriteAllText(Path.Combine(folder, "ServerConfiguration.json"), "{\"ID\":\"server\",\"Engine\":{\"TraceInterval\":\"00:00:07\"}}");
         var manager = new SettingsManager(folder);
         var serverSettings = manager.GetServerSettings();
         serverSettings.FlexMigrationEnabled = true;

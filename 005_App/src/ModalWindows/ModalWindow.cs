@@ -3,8 +3,6 @@ using System.Reflection;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using PingPlotter;
-using PingPlotter.Mac;
 
 namespace ModalWindows {
     /// <summary>

@@ -115,7 +115,7 @@ namespace App.Summaries
             try
             {
                 Stream stream;
-                if (copyToClipboard)
+                if (!copyToClipboard)
                 {
                     var dialog = new FilePickerDialog(Strings.ImageExportDialogTitle, window.d(), new string[] { jr.abs.fA() });
                     string opened = await dialog.a();
@@ -129,7 +129,7 @@ namespace App.Summaries
                 await stream.FlushAsync();
                 // The stream is flushed before reading, and only the in-memory branch is read
                 // back, so the cast to MemoryStream matches how the stream was created.
-                if (!copyToClipboard)
+                if (copyToClipboard)
                 {
                     NSImage image = new NSImage(NSData.FromArray((stream as MemoryStream).ToArray()));
                     // Clearing the general pasteboard first means the image becomes its only

@@ -1,0 +1,7 @@
+namespace LocalizationResources
+{
+    public static class Strings
+    {
+        public static string ImageExportDialogTitle => "Export Image";
+    }
+}

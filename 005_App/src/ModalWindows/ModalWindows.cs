@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using AppKit;
+using Foundation;
+
+namespace ModalWindows {
+    public class ContentController : NSViewController {
+        readonly NSWindow window;
+
+        public ContentController(NSWindow window) => this.window = window;
+
+        public NSWindow E() => window;
+    }
+
+    public class BaseTraceWindowContentView : NSView { }
+
+    /// <summary>
+    /// Runs the actions added with B when the window closes.
+    /// </summary>
+    public class ModalWindowDelegate : NSWindowDelegate {
+        readonly List<Action> closeActions = new List<Action>();
+
+        public void B(Action onClose) => closeActions.Add(onClose);
+
+        public override void WillClose(NSNotification notification) => closeActions.ForEach(action => action());
+    }
+
+    public class DocumentWindowController {
+        public DocumentWindowController() {
+            Window = new ModalWindow();
+            Window.ContentViewController = new ContentController(Window);
+            Window.ContentView = new BaseTraceWindowContentView();
+            Window.Delegate = new ModalWindowDelegate();
+        }
+
+        public ModalWindow Window { get; }
+
+        public NSWindow d() => Window;
+
+        public ContentController h() => Window.GetContentController();
+
+        /// <summary>
+        /// Runs the action with this controller when its window closes.
+        /// </summary>
+        public void A(Action<DocumentWindowController> onClose) => Window.Delegate.B(() => onClose(this));
+    }
+
+    public class ErrorReporter {
+        static readonly ErrorReporter reporter = new ErrorReporter();
+
+        public static ErrorReporter b() => reporter;
+
+        public void A(Exception ex, bool isFatal, NSWindow window, string title, string message) => Console.Error.WriteLine(ex);
+    }
+
+    /// <summary>
+    /// The open dialogs: while any is visible, other windows refuse key and main status.
+    /// </summary>
+    public static class BetterModalController {
+        static readonly List<NSWindow> dialogs = new List<NSWindow>();
+
+        public static bool IsModalityEnforced => dialogs.Exists(dialog => dialog.IsVisible);
+
+        public static void Show(NSWindow dialog) {
+            dialogs.Add(dialog);
+            dialog.MakeKeyAndOrderFront(null);
+        }
+
+        public static void CloseAll() {
+            NSWindow[] open = dialogs.ToArray();
+            dialogs.Clear();
+            foreach (NSWindow dialog in open) {
+                dialog.Close();
+            }
+        }
+
+        public static void EnforceOrdering() => dialogs.ForEach(dialog => dialog.OrderFront(null));
+    }
+}
