@@ -18,13 +18,18 @@ public class AppTests
 {
     private readonly string folder = ControllerServiceTests.NewFolder();
 
+    // A file that is still open for writing cannot be read yet; that counts as not done.
     private static bool Poll(Func<bool> done)
     {
-        for (int i = 0; i < 100 && !done(); i++)
+        bool Done()
+        {
+            try { return done(); } catch (IOException) { return false; }
+        }
+        for (int i = 0; i < 100 && !Done(); i++)
         {
             Thread.Sleep(50);
         }
-        return done();
+        return Done();
     }
 
     [Fact]

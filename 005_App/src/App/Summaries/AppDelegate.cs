@@ -125,6 +125,8 @@ namespace App.Summaries
                 {
                     stream = new MemoryStream();
                 }
+                // Disposed when the try block ends, so the chosen file is closed even if the export throws.
+                using Stream ownedStream = stream;
                 await ImageExporter.A(window, stream);
                 await stream.FlushAsync();
                 // The stream is flushed before reading, and only the in-memory branch is read

@@ -60,9 +60,8 @@ namespace Seldevel.Controller.Service
 				return;
 			}
 
-			// Only ServiceFaultException is caught, so settings are still saved after a service
-			// fault; any other exception, including the empty-URL one, skips the save and the
-			// event.
+			// A service fault is reported and, like any other exception (including the empty-URL
+			// one), skips the save and the event, so the config is applied again when it comes back.
 			try
 			{
 				string configUrl = await aKh.GetAutoSentinelLinkFromConfig(config);
@@ -76,6 +75,7 @@ namespace Seldevel.Controller.Service
 			catch (ServiceFaultException ex)
 			{
 				A(ex);
+				return;
 			}
 
 			ServerSettings serverSettings = d().GetServerSettings();
