@@ -5,7 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
 using Accounts;
-using baa;
+using Seldevel.Common;
 using MagHubClient;
 using MagHubShared.Messaging.Messages.MagnetoMessages;
 using MagHubShared.Messaging.Messages.SentinelMessages;
@@ -95,7 +95,7 @@ namespace Seldevel.Controller.Service
 			// Only LND-mode sessions report info; with none, the result is an empty array.
 			foreach (CollectorSession lndSessionProvider in akJ.Values.Where((CollectorSession js) => js.aed == CollectorMode.LND))
 			{
-				Seldevel.Common.DateTimeRange dateTimeRange = await aKH.b(lndSessionProvider.B());
+				DateTimeRange dateTimeRange = await aKH.b(lndSessionProvider.B());
 				ICloudConnectSessionInfo cloudConnectSessionInfo = await lndSessionProvider.B(dateTimeRange.End);
 				loadSessionInfos.Add(cloudConnectSessionInfo);
 			}
@@ -151,7 +151,7 @@ namespace Seldevel.Controller.Service
 				// The settings save runs on the thread pool and is awaited; the lock keeps the
 				// clear-and-refill of SentinelInfos from interleaving with other code locking the
 				// same settings object.
-				var saveSentinelsTask = global::A.TaskHelper.a(Task.Run(delegate
+				var saveSentinelsTask = TaskHelper.a(Task.Run(delegate
 				{
 					MagHubClientSettings magHubClientSettings = d().GetMagHubClientSettings();
 					lock (magHubClientSettings)

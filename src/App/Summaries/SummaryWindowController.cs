@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using ModalWindows;
 using Seldevel.Model;
 
-namespace I
+namespace App.Summaries
 {
     public class SummaryWindowController : DocumentWindowController
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace A
+namespace Seldevel.Common
 {
     internal static class TaskHelper
     {

@@ -12,7 +12,7 @@ namespace App.Summaries
     public partial class AppDelegate
     {
         static AppDelegate shared;
-        static readonly List<I.SummaryWindowController> summaryWindows = new List<I.SummaryWindowController>();
+        static readonly List<SummaryWindowController> summaryWindows = new List<SummaryWindowController>();
         static readonly AppSettings settings = new AppSettings();
         static readonly LicenseService license = new LicenseService();
         readonly IPingServer server;
@@ -31,15 +31,15 @@ namespace App.Summaries
 
         public static LicenseService D() => license;
 
-        public static List<I.SummaryWindowController> F() => summaryWindows;
+        public static List<SummaryWindowController> F() => summaryWindows;
 
-        public static List<I.SummaryWindowController> G() => summaryWindows;
+        public static List<SummaryWindowController> G() => summaryWindows;
 
         public static AppSettings h() => settings;
 
         public static CGRect ag() => settings.SummaryWindowFrame;
 
-        public static Task<I.SummaryWindowController> A(string summaryName, ISummary summary) => CreateSummaryWindow(summary, summaryName);
+        public static Task<SummaryWindowController> A(string summaryName, ISummary summary) => CreateSummaryWindow(summary, summaryName);
 
         public static void A(NSWindow window) => window.Center();
 

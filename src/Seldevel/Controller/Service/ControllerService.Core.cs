@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using baa;
 using MagHubClient;
 using MagHubShared.Messaging.Messages.MagnetoMessages;
 using Remoting;

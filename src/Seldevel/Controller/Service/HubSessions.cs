@@ -5,7 +5,7 @@ using MagHubClient;
 using MagHubShared.Messaging.Messages.MagnetoMessages;
 using Seldevel.Common;
 
-namespace baa
+namespace Seldevel.Controller.Service
 {
     /// <summary>
     /// The sessions the hub holds, read through the hub handler's current client.

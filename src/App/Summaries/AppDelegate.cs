@@ -12,7 +12,7 @@ namespace App.Summaries
 {
     public partial class AppDelegate : NSApplicationDelegate
     {
-        public static async Task<I.SummaryWindowController> OpenSummaryWindow()
+        public static async Task<SummaryWindowController> OpenSummaryWindow()
         {
             // Only the first visible window is reused. Hidden controllers are ignored and never
             // brought forward.
@@ -40,12 +40,12 @@ namespace App.Summaries
             }
         }
 
-        public static async Task<I.SummaryWindowController> ShowNewSummaryWindow()
+        public static async Task<SummaryWindowController> ShowNewSummaryWindow()
         {
             return await CreateSummaryWindow();
         }
 
-        public static async Task<I.SummaryWindowController> CreateSummaryWindow(ISummary summary = null, string summaryName = null)
+        public static async Task<SummaryWindowController> CreateSummaryWindow(ISummary summary = null, string summaryName = null)
         {
             // Outside pro mode, no summary is created and callers receive null.
             if (!D().IsProMode())
@@ -72,7 +72,7 @@ namespace App.Summaries
             // The frame is read before the new controller exists and applied only after the window
             // is set up, so creating the window does not change the frame that gets restored.
             var savedFrame = ag();
-            var controller = new I.SummaryWindowController(newSummary);
+            var controller = new SummaryWindowController(newSummary);
             await controller.ViewModel.A(h().DefaultTraceInterval);
             controller.Window.Delegate.B(new Action(X));
             A(controller.Window);
