@@ -38,7 +38,7 @@ public class AppTests
         var service = new ControllerService(folder);
         await service.UseMagHubConfigUrlAsync("maghub:test", false);
         var app = new AppDelegate(service);
-        var hub = service.aKh.MagnetoClient;
+        var hub = service.hubHandler.MagnetoClient;
 
         await app.CreateSentinel("s1");
         Assert.Equal("s1", Assert.Single(await hub.GetClusterSentinels()).Name);

@@ -30,17 +30,17 @@ public class ControllerServiceTests
         var service = new ControllerService(folder);
         IPingServerSettings settings = service;
         int enabledEvents = 0;
-        service.akD += args => enabledEvents += args.Enabled ? 1 : 0;
+        service.AgentEnablementChanged += args => enabledEvents += args.Enabled ? 1 : 0;
 
         await settings.ApplyCloudAgentConfigAsync(new CloudConnectAgentConfig { ConfigLinkID = "L1", AgentName = "agent" });
-        var client = service.aKh.MagnetoClient;
+        var client = service.hubHandler.MagnetoClient;
         Assert.NotNull(client);
         var saved = new SettingsManager(folder).GetServerSettings().CloudServerSettings;
         Assert.Equal(("agent", "L1"), (saved.AgentName, saved.AgentLinkID));
         Assert.Equal(1, enabledEvents);
 
         await settings.ApplyCloudAgentConfigAsync(new CloudConnectAgentConfig { ConfigLinkID = "L1", AgentName = "other" });
-        Assert.Same(client, service.aKh.MagnetoClient);
+        Assert.Same(client, service.hubHandler.MagnetoClient);
         Assert.Equal(1, enabledEvents);
 
         await Assert.ThrowsAsync<Exception>(() => settings.ApplyCloudAgentConfigAsync(new CloudConnectAgentConfig { ConfigLinkID = "", AgentName = "none" }));
@@ -62,11 +62,11 @@ public class ControllerServiceTests
             await server.CreateSentinel(name);
         }
 
-        var expected = (await service.aKh.MagnetoClient.GetClusterSentinels()).OrderBy(s => s.ShortenedLink).Select(s => s.Name);
+        var expected = (await service.hubHandler.MagnetoClient.GetClusterSentinels()).OrderBy(s => s.ShortenedLink).Select(s => s.Name);
         Assert.Equal(expected, (await server.GetSentinels()).Select(s => s.Name));
         Assert.Equal(expected, new SettingsManager(folder).GetMagHubClientSettings().SentinelInfos.Select(s => s.Name));
         Assert.Equal(4, await server.CountSentinelsAsync());
-        Assert.NotNull(new ControllerService(folder).aKh.MagnetoClient);
+        Assert.NotNull(new ControllerService(folder).hubHandler.MagnetoClient);
     }
 
     [Fact]
@@ -81,7 +81,7 @@ public class ControllerServiceTests
         Assert.True(await server.SendLndRequestAsync(sentinel.UniqueID, "g1", true, false, true, false));
         Assert.True(await server.SendLndStopAsync(sentinel.UniqueID, "g2"));
 
-        var client = service.aKh.MagnetoClient;
+        var client = service.hubHandler.MagnetoClient;
         service.Dispose();
         await ((ActionBlock<object>)client.MagnetoMessageOutboxQueue).Completion;
         var stop = Assert.IsType<LndStopMessage>(Assert.Single(client.Received));
@@ -93,7 +93,7 @@ public class ControllerServiceTests
     {
         var service = await ConnectedService();
         var end = new DateTime(2026, 12, 1, 8, 0, 0);
-        service.aKh.MagnetoClient.Sessions.Add(new SessionSnapshot { HubSessionID = "lnd", Start = end.AddHours(-1), End = end });
+        service.hubHandler.MagnetoClient.Sessions.Add(new SessionSnapshot { HubSessionID = "lnd", Start = end.AddHours(-1), End = end });
         service.AddSession(new CollectorSession(service, "lnd", CollectorMode.LND, "h1"));
         service.AddSession(new CollectorSession(service, "magneto", CollectorMode.Magneto, "h2"));
 
@@ -110,7 +110,7 @@ public class ControllerServiceTests
         var service = await ConnectedService();
         foreach (var id in new[] { "h1", "h2", "h3" })
         {
-            service.aKh.MagnetoClient.Sessions.Add(new SessionSnapshot { HubSessionID = id });
+            service.hubHandler.MagnetoClient.Sessions.Add(new SessionSnapshot { HubSessionID = id });
         }
         service.AddSession(new CollectorSession(service, "magneto", CollectorMode.Magneto, "h1"));
         service.AddSession(new CollectorSession(service, "lnd", CollectorMode.LND, "h2"));
@@ -135,11 +135,11 @@ public class ControllerServiceTests
             service.AddSession(session);
         }
         int changed = 0;
-        service.aKt += args => { changed++; return Task.CompletedTask; };
+        service.SettingsChanged += args => { changed++; return Task.CompletedTask; };
 
         await ((IPingServerSettings)service).ApplySettingsAsync();
         Assert.All(sessions, s => Assert.Equal((interval, SessionPersistenceMode.PersistLocally), (s.Configuration.TraceInterval, s.PersistenceMode)));
-        Assert.Equal(("server", 1, 1, true), (service.ServerID, changed, service.aKh.Updates, service.FlexMigrationRunning));
+        Assert.Equal(("server", 1, 1, true), (service.ServerID, changed, service.hubHandler.Updates, service.FlexMigrationRunning));
 
         serverSettings.FlexMigrationEnabled = false;
         serverSettings.AdHocSettings.StartNewSessionsAdHocMode = true;

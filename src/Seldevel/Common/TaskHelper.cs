@@ -8,7 +8,7 @@ namespace Seldevel.Common
         /// <summary>
         /// Awaits the task and hands an exception to onError instead of throwing it.
         /// </summary>
-        internal static async Task a(Task task, Action<Exception> onError)
+        internal static async Task CatchAsync(Task task, Action<Exception> onError)
         {
             try
             {

@@ -11,13 +11,13 @@ namespace Seldevel.Controller
         private readonly string id;
         private readonly string hubSessionID;
 
-        public readonly CollectorMode aed;
+        public readonly CollectorMode Mode;
 
         public CollectorSession(ControllerService controller, string id, CollectorMode mode, string hubSessionID)
         {
             this.controller = controller;
             this.id = id;
-            this.aed = mode;
+            this.Mode = mode;
             this.hubSessionID = hubSessionID;
         }
 
@@ -25,16 +25,16 @@ namespace Seldevel.Controller
 
         public SessionPersistenceMode PersistenceMode { get; private set; }
 
-        public string B() => id;
+        public string GetID() => id;
 
-        public string I() => hubSessionID;
+        public string GetHubSessionID() => hubSessionID;
 
         /// <summary>
         /// A new configuration with the controller's current trace interval.
         /// </summary>
-        public SessionConfiguration J() => new SessionConfiguration { TraceInterval = controller.TraceInterval };
+        public SessionConfiguration CreateConfiguration() => new SessionConfiguration { TraceInterval = controller.TraceInterval };
 
-        public Task<ICloudConnectSessionInfo> B(DateTime since) =>
+        public Task<ICloudConnectSessionInfo> GetSessionInfoAsync(DateTime since) =>
             Task.FromResult<ICloudConnectSessionInfo>(new CloudConnectSessionInfo(id, since));
 
         public Task SetConfigurationAsync(SessionConfiguration configuration)

@@ -14,23 +14,23 @@ namespace Seldevel.Controller.Service
 	public partial class ControllerService
 	{
 		private readonly SettingsManager settingsManager;
-		internal readonly MagHubClientHandler aKh = new MagHubClientHandler();
-		private readonly HubSessions aKH;
-		private readonly Dictionary<string, CollectorSession> akJ = new Dictionary<string, CollectorSession>();
+		internal readonly MagHubClientHandler hubHandler = new MagHubClientHandler();
+		private readonly HubSessions hubSessions;
+		private readonly Dictionary<string, CollectorSession> sessions = new Dictionary<string, CollectorSession>();
 		private int autoNamedSummaries;
 
-		public event Func<SettingsChangedEventArgs, Task> aKt;
-		public event Action<AgentEnablementChangedArgs> akD;
-		public event Action<Exception> aKu;
+		public event Func<SettingsChangedEventArgs, Task> SettingsChanged;
+		public event Action<AgentEnablementChangedArgs> AgentEnablementChanged;
+		public event Action<Exception> ErrorOccurred;
 
 		public ControllerService(string settingsFolder)
 		{
 			settingsManager = new SettingsManager(settingsFolder);
-			aKH = new HubSessions(aKh);
-			string configUrl = d().GetMagHubClientSettings().ConfigUrl;
+			hubSessions = new HubSessions(hubHandler);
+			string configUrl = GetSettingsManager().GetMagHubClientSettings().ConfigUrl;
 			if (!string.IsNullOrEmpty(configUrl))
 			{
-				aKh.Connect(configUrl);
+				hubHandler.Connect(configUrl);
 			}
 		}
 
@@ -40,26 +40,26 @@ namespace Seldevel.Controller.Service
 
 		public bool FlexMigrationRunning { get; private set; }
 
-		public SettingsManager d() => settingsManager;
+		public SettingsManager GetSettingsManager() => settingsManager;
 
-		public void A(string id) => ServerID = id;
+		public void SetServerID(string id) => ServerID = id;
 
-		public void A(TimeSpan interval) => TraceInterval = interval;
+		public void SetTraceInterval(TimeSpan interval) => TraceInterval = interval;
 
-		public void A(ServiceFaultException ex) => aKu?.Invoke(ex);
+		public void ReportFault(ServiceFaultException ex) => ErrorOccurred?.Invoke(ex);
 
-		public void AddSession(CollectorSession session) => akJ[session.B()] = session;
+		public void AddSession(CollectorSession session) => sessions[session.GetID()] = session;
 
 		public void StartFlexMigration(bool enabled) => FlexMigrationRunning = enabled;
 
 		public Task UseMagHubConfigUrlAsync(string url, bool save)
 		{
-			aKh.Connect(url);
+			hubHandler.Connect(url);
 			if (save)
 			{
-				MagHubClientSettings magHubClientSettings = d().GetMagHubClientSettings();
+				MagHubClientSettings magHubClientSettings = GetSettingsManager().GetMagHubClientSettings();
 				magHubClientSettings.ConfigUrl = url;
-				d().SaveMagHubClientSettings(magHubClientSettings);
+				GetSettingsManager().SaveMagHubClientSettings(magHubClientSettings);
 			}
 
 			return Task.CompletedTask;
@@ -69,9 +69,9 @@ namespace Seldevel.Controller.Service
 			new ClientSentinelInfo { UniqueID = info.UniqueID, Name = info.Name, ShortenedLink = info.ShortenedLink };
 
 		public async Task<ClientSentinelInfo> CreateSentinel(string name) =>
-			ConvertSentinelInfo(await aKh.MagnetoClient.CreateSentinel(name));
+			ConvertSentinelInfo(await hubHandler.MagnetoClient.CreateSentinel(name));
 
-		public Task DeleteSentinel(long uniqueID, bool deleteData) => aKh.MagnetoClient.DeleteSentinel(uniqueID, deleteData);
+		public Task DeleteSentinel(long uniqueID, bool deleteData) => hubHandler.MagnetoClient.DeleteSentinel(uniqueID, deleteData);
 
 		public Task<ISummary> GetAllTargetsSummaryAsync() => CreateNewSummaryAsync("All Targets");
 
@@ -98,6 +98,6 @@ namespace Seldevel.Controller.Service
 		/// <summary>
 		/// Completes the hub client's outbox, so what is queued is still delivered.
 		/// </summary>
-		public void Dispose() => aKh.MagnetoClient?.MagnetoMessageOutboxQueue.Complete();
+		public void Dispose() => hubHandler.MagnetoClient?.MagnetoMessageOutboxQueue.Complete();
 	}
 }

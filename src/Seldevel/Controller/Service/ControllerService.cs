@@ -22,13 +22,13 @@ namespace Seldevel.Controller.Service
 	{
 		private async Task ApplySettingsAsync()
 		{
-			ServerConfiguration serverConfiguration = d().GetServerConfiguration(null);
-			A(serverConfiguration.ID);
-			A(serverConfiguration.Engine.TraceInterval);
-			bool startNewSessionsAdHoc = d().GetServerSettings().AdHocSettings.StartNewSessionsAdHocMode;
-			foreach (KeyValuePair<string, CollectorSession> sessionInterfaceByID in akJ)
+			ServerConfiguration serverConfiguration = GetSettingsManager().GetServerConfiguration(null);
+			SetServerID(serverConfiguration.ID);
+			SetTraceInterval(serverConfiguration.Engine.TraceInterval);
+			bool startNewSessionsAdHoc = GetSettingsManager().GetServerSettings().AdHocSettings.StartNewSessionsAdHocMode;
+			foreach (KeyValuePair<string, CollectorSession> sessionInterfaceByID in sessions)
 			{
-				await sessionInterfaceByID.Value.SetConfigurationAsync(sessionInterfaceByID.Value.J());
+				await sessionInterfaceByID.Value.SetConfigurationAsync(sessionInterfaceByID.Value.CreateConfiguration());
 
 				// Outside ad hoc mode every session is switched back to local persistence after
 				// its configuration is refreshed.
@@ -38,16 +38,16 @@ namespace Seldevel.Controller.Service
 				}
 			}
 
-			if (aKt != null)
+			if (SettingsChanged != null)
 			{
-				await aKt(new SettingsChangedEventArgs());
+				await SettingsChanged(new SettingsChangedEventArgs());
 			}
 
 			// Passing true updates the hub clients with the changed settings; skipped when no hub
 			// handler exists.
-			aKh?.UpdateMagHubClients(true);
+			hubHandler?.UpdateMagHubClients(true);
 
-			var flexMigrationEnabled = d().GetServerSettings().FlexMigrationEnabled;
+			var flexMigrationEnabled = GetSettingsManager().GetServerSettings().FlexMigrationEnabled;
 			StartFlexMigration(flexMigrationEnabled);
 		}
 
@@ -55,7 +55,7 @@ namespace Seldevel.Controller.Service
 		{
 			// A config whose link ID already matches the stored agent link is treated as already
 			// applied: no hub lookup, settings save or enablement event.
-			if (config.ConfigLinkID == d().GetServerSettings().CloudServerSettings.AgentLinkID)
+			if (config.ConfigLinkID == GetSettingsManager().GetServerSettings().CloudServerSettings.AgentLinkID)
 			{
 				return;
 			}
@@ -64,7 +64,7 @@ namespace Seldevel.Controller.Service
 			// one), skips the save and the event, so the config is applied again when it comes back.
 			try
 			{
-				string configUrl = await aKh.GetAutoSentinelLinkFromConfig(config);
+				string configUrl = await hubHandler.GetAutoSentinelLinkFromConfig(config);
 				if (string.IsNullOrEmpty(configUrl))
 				{
 					throw new Exception(ErrorMessages.QE());
@@ -74,16 +74,16 @@ namespace Seldevel.Controller.Service
 			}
 			catch (ServiceFaultException ex)
 			{
-				A(ex);
+				ReportFault(ex);
 				return;
 			}
 
-			ServerSettings serverSettings = d().GetServerSettings();
+			ServerSettings serverSettings = GetSettingsManager().GetServerSettings();
 			CloudServerSettings cloudServerSettings = serverSettings.CloudServerSettings;
 			cloudServerSettings.AgentName = config.AgentName;
 			cloudServerSettings.AgentLinkID = config.ConfigLinkID;
-			d().SaveServerSettings(serverSettings);
-			akD?.Invoke(new AgentEnablementChangedArgs
+			GetSettingsManager().SaveServerSettings(serverSettings);
+			AgentEnablementChanged?.Invoke(new AgentEnablementChangedArgs
 			{
 				Enabled = true
 			});
@@ -93,10 +93,10 @@ namespace Seldevel.Controller.Service
 		{
 			List<ICloudConnectSessionInfo> loadSessionInfos = new List<ICloudConnectSessionInfo>();
 			// Only LND-mode sessions report info; with none, the result is an empty array.
-			foreach (CollectorSession lndSessionProvider in akJ.Values.Where((CollectorSession js) => js.aed == CollectorMode.LND))
+			foreach (CollectorSession lndSessionProvider in sessions.Values.Where((CollectorSession js) => js.Mode == CollectorMode.LND))
 			{
-				DateTimeRange dateTimeRange = await aKH.b(lndSessionProvider.B());
-				ICloudConnectSessionInfo cloudConnectSessionInfo = await lndSessionProvider.B(dateTimeRange.End);
+				DateTimeRange dateTimeRange = await hubSessions.GetSessionRangeAsync(lndSessionProvider.GetID());
+				ICloudConnectSessionInfo cloudConnectSessionInfo = await lndSessionProvider.GetSessionInfoAsync(dateTimeRange.End);
 				loadSessionInfos.Add(cloudConnectSessionInfo);
 			}
 
@@ -111,28 +111,28 @@ namespace Seldevel.Controller.Service
 		{
 			// Without a hub client there are no snapshots to match, so an empty array is returned
 			// instead of null.
-			if (aKh?.MagnetoClient == null)
+			if (hubHandler?.MagnetoClient == null)
 			{
 				return new ISessionSnapshot[0];
 			}
 
-			var magnetoUniqueID = aKh?.MagnetoClient?.MagnetoUniqueID;
+			var magnetoUniqueID = hubHandler?.MagnetoClient?.MagnetoUniqueID;
 			if (magnetoUniqueID == null) return new ISessionSnapshot[0];
 
-			var allSnapshots = await aKH.A(magnetoUniqueID);
+			var allSnapshots = await hubSessions.GetSessionSnapshotsAsync(magnetoUniqueID);
 
 			// Keeps only snapshots whose HubSessionID matches a session of this controller running
 			// in Magneto mode.
 			var snapshotsInThisLibrary = allSnapshots
-				.Where(ss => akJ.Values
-					.Any(sessionProvider => sessionProvider.aed == CollectorMode.Magneto && sessionProvider.I() == ss.HubSessionID));
+				.Where(ss => sessions.Values
+					.Any(sessionProvider => sessionProvider.Mode == CollectorMode.Magneto && sessionProvider.GetHubSessionID() == ss.HubSessionID));
 
 			return snapshotsInThisLibrary.ToArray();
 		}
 
 		public async Task<IEnumerable<ClientSentinelInfo>> GetSentinels()
 		{
-			MagnetoClient magnetoClient = aKh?.MagnetoClient;
+			MagnetoClient magnetoClient = hubHandler?.MagnetoClient;
 			if (magnetoClient == null)
 			{
 				// Null, not an empty list, when no hub client exists; callers must handle null.
@@ -151,16 +151,16 @@ namespace Seldevel.Controller.Service
 				// The settings save runs on the thread pool and is awaited; the lock keeps the
 				// clear-and-refill of SentinelInfos from interleaving with other code locking the
 				// same settings object.
-				var saveSentinelsTask = TaskHelper.a(Task.Run(delegate
+				var saveSentinelsTask = TaskHelper.CatchAsync(Task.Run(delegate
 				{
-					MagHubClientSettings magHubClientSettings = d().GetMagHubClientSettings();
+					MagHubClientSettings magHubClientSettings = GetSettingsManager().GetMagHubClientSettings();
 					lock (magHubClientSettings)
 					{
 						magHubClientSettings.SentinelInfos.Clear();
 						magHubClientSettings.SentinelInfos.AddRange(clientSentinelInfos);
-						d().SaveMagHubClientSettings(magHubClientSettings);
+						GetSettingsManager().SaveMagHubClientSettings(magHubClientSettings);
 					}
-				}), ex => aKu?.Invoke(ex));
+				}), ex => ErrorOccurred?.Invoke(ex));
 				await saveSentinelsTask;
 			}
 
@@ -176,7 +176,7 @@ namespace Seldevel.Controller.Service
 
 		private async Task<bool> SendLndRequestAsync(long sentinelId, string requestGuid, bool useArp, bool useSsdp, bool useSubnetPing, bool useZeroconf)
 		{
-			var magnetoClient = aKh?.MagnetoClient;
+			var magnetoClient = hubHandler?.MagnetoClient;
 			if (magnetoClient == null)
 			{
 				throw new Exception(ErrorMessages.Qe());
@@ -205,7 +205,7 @@ namespace Seldevel.Controller.Service
 
 		private async Task<bool> SendLndStopAsync(long sentinelId, string requestGuid)
 		{
-			var magnetoClient = aKh?.MagnetoClient;
+			var magnetoClient = hubHandler?.MagnetoClient;
 			if (magnetoClient == null)
 			{
 				throw new Exception(ErrorMessages.Qe());

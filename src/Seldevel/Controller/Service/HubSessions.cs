@@ -19,14 +19,14 @@ namespace Seldevel.Controller.Service
             this.handler = handler;
         }
 
-        public Task<IEnumerable<ISessionSnapshot>> A(string magnetoUniqueID) =>
+        public Task<IEnumerable<ISessionSnapshot>> GetSessionSnapshotsAsync(string magnetoUniqueID) =>
             handler.MagnetoClient.GetSessionSnapshots(magnetoUniqueID);
 
         /// <summary>
         /// The time range the hub holds of a session; default when the hub has none or no client is
         /// connected.
         /// </summary>
-        public async Task<DateTimeRange> b(string sessionID)
+        public async Task<DateTimeRange> GetSessionRangeAsync(string sessionID)
         {
             MagnetoClient client = handler.MagnetoClient;
             if (client == null)
