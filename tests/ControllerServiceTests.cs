@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Threading.Tasks.Dataflow;
 using MagHubShared.Messaging.Messages.MagnetoMessages;
 using MagHubShared.Messaging.Messages.SentinelMessages;
 using Seldevel.Controller;
@@ -83,7 +82,7 @@ public class ControllerServiceTests
 
         var client = service.hubHandler.MagnetoClient;
         service.Dispose();
-        await ((ActionBlock<object>)client.MagnetoMessageOutboxQueue).Completion;
+        await client.MagnetoMessageOutboxQueue.Completion;
         var stop = Assert.IsType<LndStopMessage>(Assert.Single(client.Received));
         Assert.Equal((sentinel.UniqueID, "g2", client.MagnetoUniqueID), (stop.SentinelID, stop.RequestGuid, stop.MagnetoUniqueID));
     }

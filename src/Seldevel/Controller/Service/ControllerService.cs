@@ -151,7 +151,7 @@ namespace Seldevel.Controller.Service
 				// The settings save runs on the thread pool and is awaited; the lock keeps the
 				// clear-and-refill of SentinelInfos from interleaving with other code locking the
 				// same settings object.
-				var saveSentinelsTask = TaskHelper.CatchAsync(Task.Run(delegate
+				await TaskHelper.CatchAsync(Task.Run(delegate
 				{
 					MagHubClientSettings magHubClientSettings = GetSettingsManager().GetMagHubClientSettings();
 					lock (magHubClientSettings)
@@ -161,7 +161,6 @@ namespace Seldevel.Controller.Service
 						GetSettingsManager().SaveMagHubClientSettings(magHubClientSettings);
 					}
 				}), ex => ErrorOccurred?.Invoke(ex));
-				await saveSentinelsTask;
 			}
 
 			return clientSentinelInfos;
@@ -194,7 +193,7 @@ namespace Seldevel.Controller.Service
 			};
 			// Waits up to 10 seconds for an accepted message whose RequestGuid matches this
 			// request; true is returned only after that wait completes without throwing.
-			LndRequestAcceptedMessage lndRequestAcceptedMessage = await magnetoClient.SendMessageWithExpectedResponse<LndRequestAcceptedMessage>(
+			await magnetoClient.SendMessageWithExpectedResponse<LndRequestAcceptedMessage>(
 				new CancellationTokenSource(TimeSpan.FromSeconds(10.0)).Token,
 				lndRequestMessage,
 				ma => ma.RequestGuid == lndRequestMessage.RequestGuid,
@@ -213,7 +212,7 @@ namespace Seldevel.Controller.Service
 
 			// Unlike the start request, the stop is only queued on the outbox block; the result is
 			// whether the block accepted the message, not whether the sentinel acted on it.
-			return await DataflowBlock.SendAsync<object>((ActionBlock<object>)magnetoClient.MagnetoMessageOutboxQueue,
+			return await DataflowBlock.SendAsync<object>(magnetoClient.MagnetoMessageOutboxQueue,
 				new LndStopMessage
 				{
 					SentinelID = sentinelId,
