@@ -61,14 +61,14 @@ public class AppTests
         Assert.Null(await AppDelegate.OpenSummaryWindow());
         Assert.Null(await AppDelegate.ShowNewSummaryWindow());
         Assert.Null(await AppDelegate.CreateSummaryWindow(new Summary("s")));
-        Assert.Empty(AppDelegate.F());
+        Assert.Empty(AppDelegate.SummaryWindows());
     }
 
     [Fact]
     public void CopyImageWritesAPngFileOrTheClipboard()
     {
         var window = new DocumentWindowController();
-        window.d().A(new CGRect(0, 0, 40, 30));
+        window.Window.SetFrame(new CGRect(0, 0, 40, 30));
         var pasteboard = NSPasteboard.GeneralPasteboard;
         pasteboard.ClearContents();
         string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
@@ -108,6 +108,6 @@ public class AppTests
     {
         MainClass.Main(new[] { folder });
         Assert.True(Directory.Exists(folder));
-        Assert.Same(AppDelegate.A(), NSApplication.SharedApplication.Delegate);
+        Assert.Same(AppDelegate.Instance(), NSApplication.SharedApplication.Delegate);
     }
 }

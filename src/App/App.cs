@@ -24,12 +24,12 @@ namespace App
         }
     }
 
-    public static class GO
+    public static class ConfirmDialog
     {
         /// <summary>
         /// Asks with OK and Cancel; true for OK.
         /// </summary>
-        public static bool A(string title, string question)
+        public static bool Ask(string title, string question)
         {
             var alert = new NSAlert { MessageText = title, InformativeText = question };
             alert.AddButton("OK");
@@ -54,7 +54,7 @@ namespace App
         /// <summary>
         /// The chosen path; a cancelled panel throws OperationCanceledException.
         /// </summary>
-        public Task<string> a()
+        public Task<string> RunAsync()
         {
             var chosen = new TaskCompletionSource<string>();
             NSSavePanel panel = NSSavePanel.SavePanel;
@@ -80,9 +80,9 @@ namespace App
         /// <summary>
         /// Draws the window's content view into a bitmap and writes it to the stream as a PNG.
         /// </summary>
-        public static async Task A(DocumentWindowController window, Stream stream)
+        public static async Task ExportPngAsync(DocumentWindowController window, Stream stream)
         {
-            NSView view = window.d().ContentView;
+            NSView view = window.Window.ContentView;
             NSBitmapImageRep bitmap = view.BitmapImageRepForCachingDisplayInRect(view.Bounds);
             view.CacheDisplay(view.Bounds, bitmap);
             await stream.WriteAsync(bitmap.RepresentationUsingTypeProperties(NSBitmapImageFileType.Png).ToArray());
@@ -91,7 +91,7 @@ namespace App
 
     public static class WindowExtensions
     {
-        public static void A(this NSWindow window, CGRect frame)
+        public static void SetFrame(this NSWindow window, CGRect frame)
         {
             window.SetFrame(frame, true);
         }

@@ -9,18 +9,18 @@ namespace ModalWindows {
 
         public ContentController(NSWindow window) => this.window = window;
 
-        public NSWindow E() => window;
+        public NSWindow GetWindow() => window;
     }
 
     public class BaseTraceWindowContentView : NSView { }
 
     /// <summary>
-    /// Runs the actions added with B when the window closes.
+    /// Runs the actions added with AddCloseAction when the window closes.
     /// </summary>
     public class ModalWindowDelegate : NSWindowDelegate {
         readonly List<Action> closeActions = new List<Action>();
 
-        public void B(Action onClose) => closeActions.Add(onClose);
+        public void AddCloseAction(Action onClose) => closeActions.Add(onClose);
 
         public override void WillClose(NSNotification notification) => closeActions.ForEach(action => action());
     }
@@ -35,22 +35,20 @@ namespace ModalWindows {
 
         public ModalWindow Window { get; }
 
-        public NSWindow d() => Window;
-
-        public ContentController h() => Window.GetContentController();
+        public ContentController GetContentController() => Window.GetContentController();
 
         /// <summary>
         /// Runs the action with this controller when its window closes.
         /// </summary>
-        public void A(Action<DocumentWindowController> onClose) => Window.Delegate.B(() => onClose(this));
+        public void AddCloseAction(Action<DocumentWindowController> onClose) => Window.Delegate.AddCloseAction(() => onClose(this));
     }
 
     public class ErrorReporter {
         static readonly ErrorReporter reporter = new ErrorReporter();
 
-        public static ErrorReporter b() => reporter;
+        public static ErrorReporter Instance() => reporter;
 
-        public void A(Exception ex, bool isFatal, NSWindow window, string title, string message) => Console.Error.WriteLine(ex);
+        public void Report(Exception ex, bool isFatal, NSWindow window, string title, string message) => Console.Error.WriteLine(ex);
     }
 
     /// <summary>

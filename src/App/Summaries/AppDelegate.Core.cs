@@ -25,37 +25,33 @@ namespace App.Summaries
 
         public List<ClientSentinelInfo> Sentinels { get; } = new List<ClientSentinelInfo>();
 
-        public static AppDelegate A() => shared;
+        public static AppDelegate Instance() => shared;
 
-        public static IPingServer B() => shared.server;
+        public static IPingServer Server() => shared.server;
 
         public static LicenseService D() => license;
 
-        public static List<SummaryWindowController> F() => summaryWindows;
+        public static List<SummaryWindowController> SummaryWindows() => summaryWindows;
 
-        public static List<SummaryWindowController> G() => summaryWindows;
+        public static AppSettings Settings() => settings;
 
-        public static AppSettings h() => settings;
+        public static CGRect SavedSummaryWindowFrame() => settings.SummaryWindowFrame;
 
-        public static CGRect ag() => settings.SummaryWindowFrame;
-
-        public static Task<SummaryWindowController> A(string summaryName, ISummary summary) => CreateSummaryWindow(summary, summaryName);
-
-        public static void A(NSWindow window) => window.Center();
+        public static void CenterWindow(NSWindow window) => window.Center();
 
         /// <summary>
         /// Drops the closed summary windows.
         /// </summary>
-        public static void X() => summaryWindows.RemoveAll(controller => !controller.Window.IsVisible);
+        public static void DropClosedSummaryWindows() => summaryWindows.RemoveAll(controller => !controller.Window.IsVisible);
 
         /// <summary>
         /// Keeps the window's frame for the next summary window.
         /// </summary>
-        public static void A(DocumentWindowController controller) => settings.SummaryWindowFrame = controller.d().Frame;
+        public static void KeepSummaryWindowFrame(DocumentWindowController controller) => settings.SummaryWindowFrame = controller.Window.Frame;
 
-        public async Task aL()
+        public async Task ReloadSentinels()
         {
-            IEnumerable<ClientSentinelInfo> sentinels = await B().GetSentinels();
+            IEnumerable<ClientSentinelInfo> sentinels = await Server().GetSentinels();
             Sentinels.Clear();
             Sentinels.AddRange(sentinels);
         }

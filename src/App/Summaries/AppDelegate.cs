@@ -16,22 +16,22 @@ namespace App.Summaries
         {
             // Only the first visible window is reused. Hidden controllers are ignored and never
             // brought forward.
-            var existingWindow = G().FirstOrDefault(x => x.Window.IsVisible);
+            var existingWindow = SummaryWindows().FirstOrDefault(x => x.Window.IsVisible);
             if (existingWindow != null)
             {
-                existingWindow.Window.MakeKeyAndOrderFront(A());
+                existingWindow.Window.MakeKeyAndOrderFront(Instance());
                 return existingWindow;
             }
             else
             {
-                var sum = await B().GetAllTargetsSummaryAsync();
-                var name = sum?.B();
+                var sum = await Server().GetAllTargetsSummaryAsync();
+                var name = sum?.GetName();
 
                 // With no name for the all-targets summary, no window is opened and the result is
                 // null.
                 if (name != null)
                 {
-                    return await A(name, null);
+                    return await CreateSummaryWindow(null, name);
                 }
                 else
                 {
@@ -62,46 +62,46 @@ namespace App.Summaries
             }
             else if (summaryName != null)
             {
-                newSummary = await B().CreateNewSummaryAsync(summaryName);
+                newSummary = await Server().CreateNewSummaryAsync(summaryName);
             }
             else
             {
-                newSummary = await B().CreateNewSummaryAutoNamedAsync();
+                newSummary = await Server().CreateNewSummaryAutoNamedAsync();
             }
 
             // The frame is read before the new controller exists and applied only after the window
             // is set up, so creating the window does not change the frame that gets restored.
-            var savedFrame = ag();
+            var savedFrame = SavedSummaryWindowFrame();
             var controller = new SummaryWindowController(newSummary);
-            await controller.ViewModel.A(h().DefaultTraceInterval);
-            controller.Window.Delegate.B(new Action(X));
-            A(controller.Window);
+            await controller.ViewModel.SetTraceIntervalAsync(Settings().DefaultTraceInterval);
+            controller.Window.Delegate.AddCloseAction(DropClosedSummaryWindows);
+            CenterWindow(controller.Window);
 
-            controller.h().E().A(savedFrame);
-            controller.Window.MakeKeyAndOrderFront(A());
-            controller.A(new Action<ModalWindows.DocumentWindowController>(A));
-            F().Add(controller);
+            controller.GetContentController().GetWindow().SetFrame(savedFrame);
+            controller.Window.MakeKeyAndOrderFront(Instance());
+            controller.AddCloseAction(KeepSummaryWindowFrame);
+            SummaryWindows().Add(controller);
             return controller;
         }
 
         public async Task CreateSentinel(string sentinelName)
         {
-            ClientSentinelInfo sentinel = await B().CreateSentinel(sentinelName);
-            await aL();
+            await Server().CreateSentinel(sentinelName);
+            await ReloadSentinels();
         }
 
         public async Task DeleteSentinel(string name)
         {
-            var sentinels = await B().GetSentinels();
+            var sentinels = await Server().GetSentinels();
             var question = $"{jr.abs.fB()}{name}{jr.abs.bd()}";
-            var confirmed = GO.A(jr.abs.fa(), question);
+            var confirmed = ConfirmDialog.Ask(jr.abs.fa(), question);
             if (confirmed)
             {
                 // The name match is exact and case-sensitive. The list is fetched before the
                 // prompt is shown.
                 ClientSentinelInfo sentinel = sentinels.FirstOrDefault(x => x.Name.Equals(name));
-                await B().DeleteSentinel(sentinel.UniqueID, false);
-                await aL();
+                await Server().DeleteSentinel(sentinel.UniqueID, false);
+                await ReloadSentinels();
             }
         }
 
@@ -117,8 +117,8 @@ namespace App.Summaries
                 Stream stream;
                 if (!copyToClipboard)
                 {
-                    var dialog = new FilePickerDialog(Strings.ImageExportDialogTitle, window.d(), new string[] { jr.abs.fA() });
-                    string opened = await dialog.a();
+                    var dialog = new FilePickerDialog(Strings.ImageExportDialogTitle, window.Window, new string[] { jr.abs.fA() });
+                    string opened = await dialog.RunAsync();
                     stream = File.Open(opened, FileMode.Create);
                 }
                 else
@@ -127,7 +127,7 @@ namespace App.Summaries
                 }
                 // Disposed when the try block ends, so the chosen file is closed even if the export throws.
                 using Stream ownedStream = stream;
-                await ImageExporter.A(window, stream);
+                await ImageExporter.ExportPngAsync(window, stream);
                 await stream.FlushAsync();
                 // The stream is flushed before reading, and only the in-memory branch is read
                 // back, so the cast to MemoryStream matches how the stream was created.
@@ -148,7 +148,7 @@ namespace App.Summaries
             }
             catch (Exception ex)
             {
-                global::ModalWindows.ErrorReporter.b().A(ex, false, window.Window, null, null);
+                ModalWindows.ErrorReporter.Instance().Report(ex, false, window.Window, null, null);
             }
         }
     }

@@ -29,7 +29,7 @@ namespace App.Summaries
         /// <summary>
         /// Keeps the trace interval for this summary.
         /// </summary>
-        public Task A(TimeSpan traceInterval)
+        public Task SetTraceIntervalAsync(TimeSpan traceInterval)
         {
             TraceInterval = traceInterval;
             return Task.CompletedTask;

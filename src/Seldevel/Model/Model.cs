@@ -23,7 +23,7 @@ namespace Seldevel.Model
         /// <summary>
         /// The summary's name.
         /// </summary>
-        string B();
+        string GetName();
     }
 
     public class Summary : ISummary
@@ -35,7 +35,7 @@ namespace Seldevel.Model
             this.name = name;
         }
 
-        public string B() => name;
+        public string GetName() => name;
     }
 
     public interface ICloudConnectSessionInfo
