@@ -6,20 +6,20 @@ namespace Accounts
 
     public class Credentials
     {
-        private String nf;
-        private String nG;
+        private String userName;
+        private String password;
 
         [Setting("", ProductOS.NotSpecified, true)]
         public String UserName {
             get
             {
-                return this.nf;
+                return this.userName;
             }
             set
             {
                 // The value is stored as given, without trimming, so surrounding spaces stay part
                 // of the user name.
-                this.nf = value;
+                this.userName = value;
             }
         }
 
@@ -27,11 +27,11 @@ namespace Accounts
         public String Password {
             get
             {
-                return this.nG;
+                return this.password;
             }
             set
             {
-                this.nG = value;
+                this.password = value;
             }
         }
 
